@@ -50,6 +50,7 @@ public class NewBehaviourScript : MonoBehaviour
         mRotationFireInitial.y = mFireObject.transform.rotation.y;
         mRotationFireInitial.z = mFireObject.transform.rotation.z;
         mRotationFireInitial.w = mFireObject.transform.rotation.w;
+        mRotationCameraInitial = transform.rotation;
     }
 
     // Update is called once per frame
@@ -198,6 +199,7 @@ public class NewBehaviourScript : MonoBehaviour
 
     private void stopRecordVideo()
     {
+        mVideoRecording = false;
         if (Application.platform == RuntimePlatform.Android)
         {
             Debug.Log("stopRecordVideo Android");
@@ -205,8 +207,6 @@ public class NewBehaviourScript : MonoBehaviour
             using (AndroidJavaObject activity = activityClass.GetStatic<AndroidJavaObject>("currentActivity"))
             {
                 activity.Call("stopRecordVideo");
-                // The flag is cleared only on Android, so elsewhere it stays true after stopping.
-                mVideoRecording = false;
             }
         }
     }
@@ -283,8 +283,6 @@ public class NewBehaviourScript : MonoBehaviour
                 fire.transform.position = mPositionFireInitial;
                 fire.transform.rotation = mRotationFireInitial;
 
-                // mRotationCameraInitial is never set in Start, so this restores whatever value
-                // the inspector holds.
                 transform.rotation = mRotationCameraInitial;
                 
                 mLastClickTime = 0;
