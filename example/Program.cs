@@ -86,10 +86,11 @@ public static class Program
     static string State()
     {
         GameObject main = GameObject.Find("MainCamera");
-        GameObject fire = main.GetComponent<NewBehaviourScript>().mGameObjFire;
+        NewBehaviourScript script = main.GetComponent<NewBehaviourScript>();
+        GameObject fire = script.mGameObjFire;
         Image image = GameObject.Find("CameraBGCanvas").GetComponentInChildren<Image>();
         return $"fire {fire.transform.position} {fire.transform.rotation} active {fire.activeSelf} | camera {main.transform.rotation}"
-            + $" | menu {main.GetComponent<NewBehaviourScript>().btnToggleMenu} | image {Feed(image.canvasRenderer.texture)} material {Feed(image.material.mainTexture)}"
+            + $" | menu {script.btnToggleMenu} | image {Feed(image.canvasRenderer.texture)} material {Feed(image.material.mainTexture)}"
             + $" | webcam {Feed(GameObject.Find("WebCam").GetComponent<Renderer>().material.mainTexture)}";
     }
 

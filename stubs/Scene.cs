@@ -54,7 +54,7 @@ namespace UnityEngine
         // The method of that name on each script, whatever its access, the value converted to its parameter.
         public void SendMessage(string methodName, object value = null)
         {
-            foreach (var b in components.OfType<MonoBehaviour>().ToList())
+            foreach (var b in Scripts.ToList())
                 PlayerLoop.Call(b, methodName, value);
         }
 
