@@ -2,6 +2,7 @@
 // rebuilt: a camera's Render draws nothing, so render textures stay black.
 using System;
 using System.Buffers.Binary;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using StbImageWriteSharp;
@@ -96,15 +97,21 @@ namespace UnityEngine
         public void SetTexture(Texture texture) => this.texture = texture;
     }
 
-    // Textures shipped beside the build in Resources/<name>.png; the stand-in reads only their size.
+    // Textures shipped beside the build in Resources/<name>.png, each read once; the stand-in reads only their size.
     public static class Resources
     {
+        static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
         public static Object Load(string path)
         {
+            if (loaded.TryGetValue(path, out Object asset)) return asset;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".png");
-            if (!File.Exists(file)) return null;
-            byte[] png = File.ReadAllBytes(file);
-            return new Texture2D(BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20)), TextureFormat.RGBA32, false);
+            if (File.Exists(file))
+            {
+                byte[] png = File.ReadAllBytes(file);
+                asset = new Texture2D(BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20)), TextureFormat.RGBA32, false);
+            }
+            return loaded[path] = asset;
         }
     }
 

@@ -131,7 +131,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             var scripts = scene.Where(g => g.activeSelf).SelectMany(g => g.Scripts).ToList();
-            foreach (var b in scripts.Where(b => !b.started).ToList())
+            foreach (var b in scripts.Where(b => !b.started))
             {
                 b.started = true;
                 Call(b, "Start", null);
