@@ -260,7 +260,7 @@ public class NewBehaviourScript : MonoBehaviour
             if (GUI.Button(new Rect(Screen.width / 9 - Width / 18, Screen.height * 7 / 8 - Height, btnTextSize, btnTextSize), tx3, btnStyle))
             {
                 Debug.Log("far");
-                GameObject fire = GameObject.Find("Camp_Fire");
+                GameObject fire = mGameObjFire;
                 // Translate moves along the fire's own z axis by 3 units, so the direction follows
                 // its current rotation.
                 fire.transform.Translate(0, 0, Coordinates);
@@ -269,7 +269,7 @@ public class NewBehaviourScript : MonoBehaviour
             if (GUI.Button(new Rect(Screen.width / 9 - Width / 18, Screen.height * 6 / 8 - Height, btnTextSize, btnTextSize), tx2, btnStyle))
             {
                 Debug.Log("near");
-                GameObject fire = GameObject.Find("Camp_Fire");
+                GameObject fire = mGameObjFire;
                 fire.transform.Translate(0, 0, -Coordinates);
                 mLastClickTime = 0;
             }
@@ -279,7 +279,7 @@ public class NewBehaviourScript : MonoBehaviour
             {
                 Debug.Log("reset");
 
-                GameObject fire = GameObject.Find("Camp_Fire");
+                GameObject fire = mGameObjFire;
                 fire.transform.position = mPositionFireInitial;
                 fire.transform.rotation = mRotationFireInitial;
 
@@ -330,6 +330,7 @@ public class NewBehaviourScript : MonoBehaviour
 
         // 最后将这些纹理数据, 成一个png图片文件
         byte[] bytes = screenShot.EncodeToPNG();
+        GameObject.Destroy(screenShot);
         // The millisecond timestamp keeps names unique unless two shots land in the same
         // millisecond.
         string filename = "/sdcard/DCIM/Camera/ArFire" + GetTimeStamp() + ".png";

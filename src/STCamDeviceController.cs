@@ -91,6 +91,10 @@ public class STCamDeviceController : MonoBehaviour
         img.canvasRenderer.SetTexture(texture);
         camTexture = texture;
         camTexture.Play();
+        while (texture.width <= 16)
+        {
+            yield return null;
+        }
         
         float aspect = texture.height * 1f / texture.width;
         
@@ -130,10 +134,6 @@ public class STCamDeviceController : MonoBehaviour
         if (Application.HasUserAuthorization(UserAuthorization.WebCam))
         {
             Debug.Log("OpenForWardCamera Success Success");
-            if (camTexture != null)
-            {
-                camTexture.Stop();
-            }
 
             try
             {
@@ -158,6 +158,10 @@ public class STCamDeviceController : MonoBehaviour
                         deviceName = devices[1].name;
                     }
 
+                    if (camTexture != null)
+                    {
+                        camTexture.Stop();
+                    }
                     camTexture = new WebCamTexture(deviceName, Screen.height, Screen.width, 60);
                     img.material.mainTexture = camTexture;
                     camTexture.Play();
@@ -168,6 +172,14 @@ public class STCamDeviceController : MonoBehaviour
             {
                 Debug.LogError("Camera No Exit:" + ex);
             }
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (camTexture != null)
+        {
+            camTexture.Stop();
         }
     }
 

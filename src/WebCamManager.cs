@@ -3,9 +3,11 @@ using UnityEngine.UI;
 
 public class WebCamManager : MonoBehaviour
 {
+    private WebCamTexture webcamTexture;
+
     void Start()
     {
-        WebCamTexture webcamTexture = new WebCamTexture();
+        webcamTexture = new WebCamTexture();
         for (var i = 0; i < WebCamTexture.devices.Length; i++)
         {
             // Picks the first rear-facing device; if none exists the name stays unset and the
@@ -20,5 +22,10 @@ public class WebCamManager : MonoBehaviour
         renderer.material.mainTexture = webcamTexture;
 
         webcamTexture.Play();
+    }
+
+    void OnDestroy()
+    {
+        webcamTexture.Stop();
     }
 }

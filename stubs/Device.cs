@@ -93,24 +93,40 @@ namespace UnityEngine
         public bool isFrontFacing;
     }
 
-    // A camera of the phone plays at the size it asked for.
+    // A camera of the phone plays at the size it asked for, from its first frame after Play; until then
+    // its size is the engine's 16x16 placeholder.
     public class WebCamTexture : Texture
     {
         public static WebCamDevice[] devices = new WebCamDevice[0];
+        static readonly List<WebCamTexture> starting = new List<WebCamTexture>();
         public string deviceName;
         public bool isPlaying;
+        readonly int requestedWidth, requestedHeight;
 
         public WebCamTexture() : this("", 640, 480, 30) { }
 
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
             this.deviceName = deviceName;
-            width = requestedWidth;
-            height = requestedHeight;
+            (this.requestedWidth, this.requestedHeight) = (requestedWidth, requestedHeight);
+            width = height = 16;
         }
 
-        public void Play() => isPlaying = true;
+        public void Play()
+        {
+            isPlaying = true;
+            starting.Add(this);
+        }
+
         public void Stop() => isPlaying = false;
+
+        // A frame passes: each camera started since the last one delivers its first image.
+        internal static void NextFrame()
+        {
+            foreach (WebCamTexture t in starting)
+                (t.width, t.height) = (t.requestedWidth, t.requestedHeight);
+            starting.Clear();
+        }
     }
 
     // The phone app's Java side: each call goes to the log and returns the type's default.

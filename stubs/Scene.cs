@@ -107,10 +107,11 @@ namespace UnityEngine
 
         public static void print(object message) => Debug.Log(message);
 
-        // Runs the routine through; what it yields (a permission request) is already done.
+        // Runs the routine through; what it yields (a permission request) is already done, and null lets a frame pass.
         public void StartCoroutine(IEnumerator routine)
         {
-            while (routine.MoveNext()) { }
+            while (routine.MoveNext())
+                if (routine.Current == null) WebCamTexture.NextFrame();
         }
     }
 
@@ -140,6 +141,7 @@ namespace UnityEngine
                 foreach (var b in scripts.Where(b => b.gameObject.activeSelf))
                     Call(b, name, null);
             Input.EndFrame();
+            WebCamTexture.NextFrame();
         }
 
         // An exception from a script goes to the log and the frame goes on.

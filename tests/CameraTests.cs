@@ -44,6 +44,7 @@ public class CameraTests
         Phone.Start();
         WebCamTexture old = Feed;
         GameObject.Find("CameraBGCanvas").SendMessage("OpenForWardCamera", isOpen);
+        PlayerLoop.RunFrame();
         var opened = (WebCamTexture)BackgroundImage.material.mainTexture;
         Assert.Equal((device, 1920, 1080, true, false), (opened.deviceName, opened.width, opened.height, opened.isPlaying, old.isPlaying));
     }
@@ -61,6 +62,7 @@ public class CameraTests
     {
         Phone.Start(() => WebCamTexture.devices = new[] { new WebCamDevice { name = "Camera 0" } });
         Assert.Contains("Camera No Exit:", Phone.Log(() => Phone.Find<STCamDeviceController>("CameraBGCanvas").OpenForWardCamera(true)));
+        Assert.True(Feed.isPlaying);
     }
 
     [Fact]

@@ -17,6 +17,8 @@ public class NativeTests
         Assert.DoesNotContain("afterUnityRender(", Phone.Log(PlayerLoop.RunFrame));
         Send("onMessageFromNative", "hideEffect");
         Assert.False(Phone.Script.mGameObjFire.activeSelf);
+        Phone.Tap(Phone.FarButton);
+        Phone.Near(new Vector3(0, 0, 8), Phone.Fire.position);
         Send("onMessageFromNative", "showEffect");
         Assert.True(Phone.Script.mGameObjFire.activeSelf);
     }
