@@ -36,20 +36,19 @@ public class NewBehaviourScript : MonoBehaviour
         btnToggleMenu = true;
         mFireObjInitialTransoform = new GameObject().transform;
 
-        GameObject mFireObject = GameObject.Find("Camp_Fire");
         mGameObjFire = GameObject.Find("Camp_Fire");
 
 
         mPositionFireInitial = new Vector3();
-        mPositionFireInitial.x = mFireObject.transform.position.x;
-        mPositionFireInitial.y = mFireObject.transform.position.y;
-        mPositionFireInitial.z = mFireObject.transform.position.z;
+        mPositionFireInitial.x = mGameObjFire.transform.position.x;
+        mPositionFireInitial.y = mGameObjFire.transform.position.y;
+        mPositionFireInitial.z = mGameObjFire.transform.position.z;
 
         mRotationFireInitial = new Quaternion();
-        mRotationFireInitial.x = mFireObject.transform.rotation.x;
-        mRotationFireInitial.y = mFireObject.transform.rotation.y;
-        mRotationFireInitial.z = mFireObject.transform.rotation.z;
-        mRotationFireInitial.w = mFireObject.transform.rotation.w;
+        mRotationFireInitial.x = mGameObjFire.transform.rotation.x;
+        mRotationFireInitial.y = mGameObjFire.transform.rotation.y;
+        mRotationFireInitial.z = mGameObjFire.transform.rotation.z;
+        mRotationFireInitial.w = mGameObjFire.transform.rotation.w;
         mRotationCameraInitial = transform.rotation;
     }
 
@@ -260,17 +259,15 @@ public class NewBehaviourScript : MonoBehaviour
             if (GUI.Button(new Rect(Screen.width / 9 - Width / 18, Screen.height * 7 / 8 - Height, btnTextSize, btnTextSize), tx3, btnStyle))
             {
                 Debug.Log("far");
-                GameObject fire = mGameObjFire;
                 // Translate moves along the fire's own z axis by 3 units, so the direction follows
                 // its current rotation.
-                fire.transform.Translate(0, 0, Coordinates);
+                mGameObjFire.transform.Translate(0, 0, Coordinates);
                 mLastClickTime = 0;
             }
             if (GUI.Button(new Rect(Screen.width / 9 - Width / 18, Screen.height * 6 / 8 - Height, btnTextSize, btnTextSize), tx2, btnStyle))
             {
                 Debug.Log("near");
-                GameObject fire = mGameObjFire;
-                fire.transform.Translate(0, 0, -Coordinates);
+                mGameObjFire.transform.Translate(0, 0, -Coordinates);
                 mLastClickTime = 0;
             }
 
@@ -279,9 +276,8 @@ public class NewBehaviourScript : MonoBehaviour
             {
                 Debug.Log("reset");
 
-                GameObject fire = mGameObjFire;
-                fire.transform.position = mPositionFireInitial;
-                fire.transform.rotation = mRotationFireInitial;
+                mGameObjFire.transform.position = mPositionFireInitial;
+                mGameObjFire.transform.rotation = mRotationFireInitial;
 
                 transform.rotation = mRotationCameraInitial;
                 
