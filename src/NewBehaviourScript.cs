@@ -11,7 +11,7 @@ public class NewBehaviourScript : MonoBehaviour
     public Quaternion mRotationCameraInitial;
 
     public GameObject mGameObjFire;
-    private Transform mFireObjInitialTransoform;
+    private Transform mFireObjInitialTransform;
     
 
     public static int MODE_PHOTO = 1;
@@ -34,7 +34,7 @@ public class NewBehaviourScript : MonoBehaviour
 	{
         Input.gyro.enabled = true;
         btnToggleMenu = true;
-        mFireObjInitialTransoform = new GameObject().transform;
+        mFireObjInitialTransform = new GameObject().transform;
 
         mGameObjFire = GameObject.Find("Camp_Fire");
 
@@ -232,8 +232,8 @@ public class NewBehaviourScript : MonoBehaviour
 
             Texture2D tx = (Texture2D)Resources.Load("imageJPG");
             Texture2D exitTx = (Texture2D)Resources.Load("exitEnd");
-            Texture2D tx2 = (Texture2D)Resources.Load("up");
-            Texture2D tx3 = (Texture2D)Resources.Load("down");
+            Texture2D upTx = (Texture2D)Resources.Load("up");
+            Texture2D downTx = (Texture2D)Resources.Load("down");
             // The photo button exists only in photo mode, and GUI.Button is evaluated only when
             // the mode check passes.
             if (mMode == MODE_PHOTO && GUI.Button(new Rect(Screen.width / 2 - Width / 2, Screen.height - Height, Width, Height), tx, btnStyle))
@@ -253,21 +253,21 @@ public class NewBehaviourScript : MonoBehaviour
                 
             }
 
-            int Coordinates = 3;
+            int moveDistance = 3;
             // Side buttons stack upward in steps of one eighth of the screen height: far, near,
             // reset, switch camera.
-            if (GUI.Button(new Rect(Screen.width / 9 - Width / 18, Screen.height * 7 / 8 - Height, btnTextSize, btnTextSize), tx3, btnStyle))
+            if (GUI.Button(new Rect(Screen.width / 9 - Width / 18, Screen.height * 7 / 8 - Height, btnTextSize, btnTextSize), downTx, btnStyle))
             {
                 Debug.Log("far");
                 // Translate moves along the fire's own z axis by 3 units, so the direction follows
                 // its current rotation.
-                mGameObjFire.transform.Translate(0, 0, Coordinates);
+                mGameObjFire.transform.Translate(0, 0, moveDistance);
                 mLastClickTime = 0;
             }
-            if (GUI.Button(new Rect(Screen.width / 9 - Width / 18, Screen.height * 6 / 8 - Height, btnTextSize, btnTextSize), tx2, btnStyle))
+            if (GUI.Button(new Rect(Screen.width / 9 - Width / 18, Screen.height * 6 / 8 - Height, btnTextSize, btnTextSize), upTx, btnStyle))
             {
                 Debug.Log("near");
-                mGameObjFire.transform.Translate(0, 0, -Coordinates);
+                mGameObjFire.transform.Translate(0, 0, -moveDistance);
                 mLastClickTime = 0;
             }
 

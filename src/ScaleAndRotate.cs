@@ -22,9 +22,9 @@ public class ScaleAndRotate : MonoBehaviour
     float scaleRotationY = 5f;
  
     //位置相对旋转 放大倍数
-    float scalePosiontX = 0.1f;
-    float scalePosiontY = 0.1f;
-    float scalePosiontZ = 1f;
+    float scalePositionX = 0.1f;
+    float scalePositionY = 0.1f;
+    float scalePositionZ = 1f;
  
     void Update()
     {
