@@ -116,9 +116,8 @@ public class NewBehaviourScript : MonoBehaviour
     /// <summary>
     /// Called from native code with a bare command string; unknown commands are ignored.
     /// </summary>
-    public void onMessageFromNative(string m_params)
+    public void onMessageFromNative(string method)
     {
-        string method = m_params;
         Debug.Log(string.Format("onMessageFromNative method {0}", method));
         if (string.Compare(method, "modePhoto") == 0)
         {
