@@ -106,7 +106,7 @@ public class STCamDeviceController : MonoBehaviour
     }
 
     /// <summary>
-    /// If the forward camera turns on，Turn it on;在Turn off，Turn it in the BeiBack camera.
+    /// Switches between the back camera and the front camera and mirrors the view.
     /// 如果在前向摄像头开启，就开启;在前向摄像头在关闭，开启背后的摄像头。
     /// </summary>
     public void switchCamera()
